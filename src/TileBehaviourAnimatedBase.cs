@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+using System.Collections;
+
+[RequireComponent (typeof(Animator))]
+public class TileBehaviourAnimatedBase : TileBehaviourBase
+{
+    [HeaderAttribute("Animated behaviour audio clips")]
+    [SerializeField]
+    protected AudioClip[] ActivationClip;
+    [SerializeField]
+    protected AudioClip[] DeactivationAudioClip;
+    [SerializeField]
+    protected AudioClip IdleAudioClip;
+    [SerializeField]
+    protected float ActivationDelay;
+
+    [HeaderAttribute("Animated behaviour parameters")]
+    [SerializeField]
+    protected bool DeactivateOnLetGo = true;
+
+    protected Animator Animator;
+    protected Action IdleLoopStopAction;
+
+    protected bool Grabbed;
+
+    protected override void Awake()
+    {
+        Animator = GetComponent<Animator>();
+        base.Awake();
+    }
+    protected override Coroutine OnGrab()
+    {
+        Grabbed = true;
+        PlaySound(GrabAudioClip);
+        // Activation waits ActivationDelay. AnimationFinished is raised from Activate, not here.
+        return StartCoroutine(ActivatationDelayed());
+    }
+
+    protected override Coroutine OnLetGo()
+    {
+        Animator.SetBool("activated", false);
+        Grabbed = false;
+        // Stop the idle loop and clear it so a later let-go or reset does not call it again.
+        if (IdleLoopStopAction != null)
+        {
+            IdleLoopStopAction();
+            IdleLoopStopAction = null;
+        }
+
+        return base.OnLetGo();
+    }
+
+    private IEnumerator ActivatationDelayed()
+    {
+        yield return new WaitForSeconds(ActivationDelay);
+        // A let-go during the delay clears Grabbed, so the tile is not activated after it was
+        // released.
+        if (Grabbed)
+        {
+            Activate();
+        }
+
+        yield break;
+    }
+
+    protected virtual void Activate()
+    {
+
+        // Keep the stop action so let-go or reset can end the idle loop.
+        IdleLoopStopAction = LoopSound(IdleAudioClip);
+
+        PlaySound(ActivationClip);
+        Animator.SetBool("activated", true);
+
+        CallAnimationFinishedEvent();
+
+    }
+
+    protected override void OnTileReset()
+    {
+        Grabbed = false;
+        // Rebind returns the animator to its default state, which clears "activated".
+        Animator.Rebind();
+
+        if (IdleLoopStopAction != null)
+        {
+            IdleLoopStopAction();
+            IdleLoopStopAction = null;
+        }
+
+        base.OnTileReset();
+    }
+}
