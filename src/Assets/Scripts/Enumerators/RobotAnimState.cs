@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Enumerators
+{
+    public enum RobotAnimState
+    {
+        Idle,
+        Pulling
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Enumerators
+{
+    public enum TileActionAnimationType
+    {
+        ArmExtend,
+        ArmReturn,
+        Grabbed,
+        LetGo,
+        Move
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Enumerators
+{
+    public enum TileType
+    {
+        Wall,
+        Box,
+        HandNode,
+        HandBreaker,
+        Exit
+    }
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.GameState
+{
+    public enum SpecialFeatureType
+    {
+        None,
+        PulledByPlayer,
+        PulledTo,
+        PulledByMagnes,
+        HandNode,
+        HandBreaker
+    }
+}

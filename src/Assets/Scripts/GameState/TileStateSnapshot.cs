@@ -1,0 +1,7 @@
+namespace Assets.Scripts.GameState
+{
+    public class TileStateSnapshot
+    {
+        public SpecialFeatureType PreviousSpecialFeatureUsed;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Models
+{
+    public class LevelData
+    {
+        public bool Completed;
+    }
+}

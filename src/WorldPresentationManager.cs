@@ -1,0 +1,6 @@
+using Assets.Scripts.GameStateScripts;
+
+public class WorldPresentationManager : SingletonPerSceneMonoBehaviour<WorldPresentationManager>
+{
+    public RobotBehaviour Robot;
+}
