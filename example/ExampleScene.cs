@@ -109,6 +109,8 @@ public class ExampleScene
 
         AnimatedTile = Wake(View<TileBehaviourAnimatedBase>(5, 1), "ActivationDelay", 0.5f,
             "AnimationSpeedMultiplier", 2f, "GrabAudioClip", new[] { Grab }, "ActivationClip", new[] { Activation }, "IdleAudioClip", IdleLoop);
+        // The scene's first frame, so that Time.deltaTime is a frame's length from here on.
+        Engine.RunFrame(FrameLength);
     }
 
     /// <summary>
@@ -162,9 +164,9 @@ public class ExampleScene
         return finished ? frames : -1;
     }
 
-    public static void RunFor(float seconds)
+    public static void RunFrames(int frames)
     {
-        for (var time = 0f; time < seconds; time += FrameLength)
+        for (var frame = 0; frame < frames; frame++)
         {
             Engine.RunFrame(FrameLength);
         }

@@ -42,7 +42,7 @@ public static class Program
         Console.WriteLine("4. Move from (1, 1) to (1, 2) finished in {0} frames: box at {1}, particles {2}, robot {3}; {4}",
             ExampleScene.Play(scene.Box, TileActionAnimationType.Move), scene.Box.transform.position, scene.Particles.activeSelf ? "on" : "off",
             AnimationsManager.Instance.RobotAnimationState, ExampleScene.Sounds());
-        ExampleScene.RunFor(1f);
+        ExampleScene.RunFrames(20);
         Console.WriteLine("   a second later the particles are {0}", scene.Particles.activeSelf ? "on" : "off");
 
         foreach (var direction in new[] { Direction.Up, Direction.Right })
@@ -77,7 +77,7 @@ public static class Program
         breakerTile.PostGrab(Direction.Right);
         Console.WriteLine("   activated, grabbed from Up, exit Right: {0}", scene.DoorStates());
         scene.Breaker.RoboticHand.HandMovementCoroutine(TileActionAnimationType.ArmExtend, scene.Breaker, () => { }, new Vector3(3, 2, 0));
-        ExampleScene.RunFor(1f);
+        ExampleScene.RunFrames(20);
         Console.WriteLine("   ArmReturn after an extension finished in {0} frames: hand at {1}, doors {2}", ExampleScene.Play(scene.Breaker, TileActionAnimationType.ArmReturn),
             scene.Breaker.RoboticHand.transform.position, scene.DoorStates());
         Console.WriteLine("   hides hand {0}, returning delay {1}", scene.Breaker.GrabDirectionHideHand, scene.Breaker.InternalHandReturningDelay);
