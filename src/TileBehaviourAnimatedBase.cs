@@ -23,6 +23,7 @@ public class TileBehaviourAnimatedBase : TileBehaviourBase
     protected Action IdleLoopStopAction;
 
     protected bool Grabbed;
+    private Coroutine ActivationDelayCoroutine;
 
     protected override void Awake()
     {
@@ -33,8 +34,15 @@ public class TileBehaviourAnimatedBase : TileBehaviourBase
     {
         Grabbed = true;
         PlaySound(GrabAudioClip);
+        // A delay still pending from an earlier grab is stopped, so that grab does not activate too.
+        if (ActivationDelayCoroutine != null)
+        {
+            StopCoroutine(ActivationDelayCoroutine);
+        }
+
         // Activation waits ActivationDelay. AnimationFinished is raised from Activate, not here.
-        return StartCoroutine(ActivatationDelayed());
+        ActivationDelayCoroutine = StartCoroutine(ActivatationDelayed());
+        return ActivationDelayCoroutine;
     }
 
     protected override Coroutine OnLetGo()

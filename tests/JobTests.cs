@@ -178,6 +178,18 @@ public class JobTests
         _scene.AnimatedTile.ConnectedTile.Reset();
         Assert.False(animator.GetBool("activated"));
         Assert.EndsWith("looping []", ExampleScene.Sounds());
+
+        // Grabbed again inside the delay: only the second grab activates, and a let-go ends its loop.
+        _scene.AnimatedTile.StartAnimation(TileActionAnimationType.Grabbed);
+        ExampleScene.RunFrames(5);
+        _scene.AnimatedTile.StartAnimation(TileActionAnimationType.LetGo);
+        _scene.AnimatedTile.StartAnimation(TileActionAnimationType.Grabbed);
+        ExampleScene.RunFrames(7);
+        Assert.False(animator.GetBool("activated"));
+        ExampleScene.RunFrames(5);
+        Assert.True(animator.GetBool("activated"));
+        _scene.AnimatedTile.StartAnimation(TileActionAnimationType.LetGo);
+        Assert.EndsWith("looping []", ExampleScene.Sounds());
     }
 
     [Fact]

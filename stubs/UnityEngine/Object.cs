@@ -91,6 +91,11 @@ namespace UnityEngine
         {
             return new Coroutine(this, routine);
         }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.Stop();
+        }
     }
 
     public sealed class Coroutine
@@ -108,6 +113,11 @@ namespace UnityEngine
             _routine = routine;
             Running.Add(this);
             Resume();
+        }
+
+        internal void Stop()
+        {
+            Running.Remove(this);
         }
 
         private void Resume()
