@@ -273,7 +273,7 @@ public class TileBehaviourBase : MonoBehaviour
 
     protected virtual Coroutine OnMove()
     {
-        SingletonPerSceneMonoBehaviour<AnimationsManager>.Instance.SwitchRobotAnimationState(RobotAnimState.Pulling);
+        SingletonPerSceneMonoBehaviour<AnimationsManager>.Instance.SwitchRobotAnimationState(RobotPullingAnimationState);
 
         return StartCoroutine(MovementAnimationCoroutine(CurrentPosition, TargetPosition, transform, 
             SingletonPerSceneMonoBehaviour<AnimationsManager>.Instance.TilesMoveAnimationSpeed, MovingLoopAudioClip));
@@ -357,7 +357,7 @@ public class TileBehaviourBase : MonoBehaviour
             // and the loop ends.
             newPosition = Vector2.Lerp(currentPosition, targetPosition, animationProgress);
             animationProgress += (animationStep * Time.deltaTime);
-            targetTransform.position = newPosition;           
+            targetTransform.position = new Vector3(newPosition.x, newPosition.y, targetTransform.position.z);
             yield return null;
         }
         // Particles are stopped before the collision sound and the audio stop calls.
@@ -412,7 +412,7 @@ public class TileBehaviourBase : MonoBehaviour
                 break;
 
             case TileActionAnimationType.LetGo:
-                PlaySound(GrabAudioClip);
+                PlaySound(LetGoClip);
                 break;
         }
 
