@@ -137,7 +137,8 @@ namespace UnityEngine
         {
             foreach (var coroutine in Running.ToArray())
             {
-                if (coroutine._owner.Destroyed)
+                // One stopped by another earlier in this frame does not resume.
+                if (!Running.Contains(coroutine) || coroutine._owner.Destroyed)
                 {
                     Running.Remove(coroutine);
                     continue;
