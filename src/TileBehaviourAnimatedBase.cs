@@ -41,7 +41,7 @@ public class TileBehaviourAnimatedBase : TileBehaviourBase
         }
 
         // Activation waits ActivationDelay. AnimationFinished is raised from Activate, not here.
-        ActivationDelayCoroutine = StartCoroutine(ActivatationDelayed());
+        ActivationDelayCoroutine = StartCoroutine(ActivationDelayed());
         return ActivationDelayCoroutine;
     }
 
@@ -59,7 +59,7 @@ public class TileBehaviourAnimatedBase : TileBehaviourBase
         return base.OnLetGo();
     }
 
-    private IEnumerator ActivatationDelayed()
+    private IEnumerator ActivationDelayed()
     {
         yield return new WaitForSeconds(ActivationDelay);
         // A let-go during the delay clears Grabbed, so the tile is not activated after it was

@@ -362,7 +362,7 @@ public class TileBehaviourBase : MonoBehaviour
         }
         // Particles are stopped before the collision sound and the audio stop calls.
         // AnimationFinished is raised last.
-        StartCoroutine(ParticleOffCorutine());
+        StartCoroutine(ParticleOffCoroutine());
         OnMoveFinished();
         movementAudioStopCallback();
         armReturnAudioStopCallback();
@@ -379,7 +379,7 @@ public class TileBehaviourBase : MonoBehaviour
             }
         }
     }
-      private IEnumerator ParticleOffCorutine()
+    private IEnumerator ParticleOffCoroutine()
     {
         if (_particleSystem != null)
         {
