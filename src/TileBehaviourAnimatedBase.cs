@@ -5,7 +5,7 @@ using System.Collections;
 [RequireComponent (typeof(Animator))]
 public class TileBehaviourAnimatedBase : TileBehaviourBase
 {
-    [HeaderAttribute("Animated behaviour audio clips")]
+    [Header("Animated behaviour audio clips")]
     [SerializeField]
     protected AudioClip[] ActivationClip;
     [SerializeField]
@@ -15,7 +15,7 @@ public class TileBehaviourAnimatedBase : TileBehaviourBase
     [SerializeField]
     protected float ActivationDelay;
 
-    [HeaderAttribute("Animated behaviour parameters")]
+    [Header("Animated behaviour parameters")]
     [SerializeField]
     protected bool DeactivateOnLetGo = true;
 

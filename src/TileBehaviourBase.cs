@@ -331,7 +331,7 @@ public class TileBehaviourBase : MonoBehaviour
         var armReturnAudioStopCallback = LoopSound(ArmReturnWithBoxAudioClips);
 
         var animationSpeedMultiplier = 0f;
-        System.Action movementAudioStopCallback;
+        Action movementAudioStopCallback;
         // A follower tile takes its leader's speed and moving sound. That keeps the block in step
         // and plays one matching loop.
         if (ConnectedTile.BlockLeaderTile == null)
